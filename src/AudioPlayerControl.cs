@@ -230,7 +230,7 @@ namespace AudioPlayerControl
             {
                 OnPlayStausValueChanged?.Invoke(s);
             });
-            IContainer container = DependencyInjection.Container;
+            Autofac.IContainer container = DependencyInjection.Container;
             IRuntime runtimeContext = container.Resolve<IRuntime>();
             if(runtimeContext.Mode == RuntimeMode.Edit)
             {

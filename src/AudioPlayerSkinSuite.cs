@@ -1,6 +1,5 @@
 using Autofac;
 using OwnBuilt.UI;
-using Tomato.Json;
 using UICommon._3dpControl;
 using UnityButton;
 using UnityImage;
