@@ -272,16 +272,10 @@ namespace AudioPlayerControl
         protected override void OnStart()
         {
             base.OnStart();
-            // Load failures are shown as warnings only in edit mode. The same listener is added
-            // twice, so each failure is reported twice.
+            // Load failures are shown as warnings only in edit mode.
             _player.GetPlayerProxy().OnLoadFailed.AddListener(str =>
             {
                 if(_inEditMode)
-                    NotifyMessage.SendWarning(str);
-            });
-            _player.GetPlayerProxy().OnLoadFailed.AddListener(str =>
-            {
-                if (_inEditMode)
                     NotifyMessage.SendWarning(str);
             });
         }
@@ -292,11 +286,13 @@ namespace AudioPlayerControl
         }
         public void Play()
         {
-            // StopCoroutine is given a new iterator instance, so it does not stop the CheckPlay
-            // already running; repeated calls can leave several waiters pending.
-            StopCoroutine(CheckPlay());
-            StartCoroutine(CheckPlay());
+            // Stops the CheckPlay already running, so repeated calls leave one waiter pending.
+            if (_checkPlay != null)
+                StopCoroutine(_checkPlay);
+            _checkPlay = CheckPlay();
+            StartCoroutine(_checkPlay);
         }
+        private IEnumerator _checkPlay;
         /// <summary>
         /// Waits one frame at a time until the asset has a local path, then plays. With an asset
         /// that never applies, it waits for as long as the object is active.

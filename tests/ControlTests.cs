@@ -106,4 +106,63 @@ public class ControlTests
         Assert.IsType<VolumeControl.VolumeControlSkin>(suite.Parts[p.VolumeComponent.gameObject]);
         Assert.Same(suite.Parts[p.Left.gameObject], suite.Parts[p.LiteLeft.gameObject]);
     }
+
+    [Fact]
+    public void PlayWaitsForTheAssetThenPlaysPausesSeeksStopsAndLoops()
+    {
+        AudioPlayerControl control = Create();
+        List<PlayStaus> statuses = new List<PlayStaus>();
+        int ends = 0;
+        control.OnPlayStausValueChanged.AddListener(statuses.Add);
+        control.PlayEndEvent.AddListener(() => ends++);
+
+        control.Play();
+        control.Play();
+        Time.RunFrame(0.5f);
+        Assert.False(control.IsPlaying);
+        control.Audio.Apply(Wav(2));
+        statuses.Clear();
+        Time.RunFrame(0);
+        Assert.True(control.IsPlaying);
+        Assert.Equal(2, control.Length);
+        Assert.Equal(new[] { PlayStaus.Playing }, statuses);
+
+        Time.RunFrame(0.5f);
+        control.Pause();
+        Assert.Equal((false, 0.25f), (control.IsPlaying, control.Progress));
+        control.Seek(0.5f);
+        Assert.Equal(0.5f, control.Progress);
+        control.Stop();
+        Assert.Equal((false, 0f), (control.IsPlaying, control.Progress));
+
+        control.Play();
+        Time.RunFrame(2.5f);
+        Assert.Equal((1, false), (ends, control.IsPlaying));
+        control.IsLoop = true;
+        control.Play();
+        Time.RunFrame(2.5f);
+        Assert.Equal((2, true), (ends, control.IsPlaying));
+    }
+
+    [Fact]
+    public void MissingFileWarnsOnceInEditModeAndNotInRunMode()
+    {
+        AudioPlayerControl control = Create();
+        Time.RunFrame(0);
+        StringWriter output = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            control.Audio.Apply("missing.wav");
+            _runtime.Mode = RuntimeMode.Run;
+            control.Audio.Apply("missing.wav");
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+
+        Assert.Contains("missing.wav", Assert.Single(output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries)));
+    }
 }
