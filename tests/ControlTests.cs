@@ -165,4 +165,84 @@ public class ControlTests
 
         Assert.Contains("missing.wav", Assert.Single(output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries)));
     }
+
+    [Fact]
+    public void SettingsReachThePlayerAndAutoPlayOnlyOutsideEditMode()
+    {
+        AudioPlayerControl control = Create();
+        AudioPlayer p = Player(control);
+
+        control.Volume = 40;
+        control.IsLoop = true;
+        control.Speed = 2;
+        control.AudioPlayerStyleMode = AudioPlayerStyleMode.Lite;
+        control.IsAutoPlay = true;
+        Assert.Equal((40, true, 2f, AudioPlayerStyleMode.Lite), (p.Volume, p.IsLoop, p.Speed, p.AudioPlayerStyle));
+        Assert.Equal((true, false), (control.IsAutoPlay, p.IsAutoPlay));
+
+        control.IsAutoPlay = false;
+        _runtime.Mode = RuntimeMode.Run;
+        control.IsAutoPlay = true;
+        Assert.True(p.IsAutoPlay);
+    }
+
+    [Fact]
+    public void LeavingEditModePlaysAFlushedAssetAndHandsAutoPlayBack()
+    {
+        AudioPlayerControl valid = Create();
+        AudioPlayerControl missing = Create();
+        valid.Audio.Apply(Wav(1));
+        missing.Audio.Apply("missing.wav");
+        valid.IsAutoPlay = missing.IsAutoPlay = true;
+
+        _runtime.Mode = RuntimeMode.Run;
+        Assert.True(valid.IsPlaying);
+        Assert.Equal((false, true), (missing.IsPlaying, Player(missing).IsAutoPlay));
+        _runtime.Mode = RuntimeMode.Edit;
+        Assert.False(Player(valid).IsAutoPlay);
+        _runtime.Mode = RuntimeMode.Run;
+        Assert.True(Player(valid).IsAutoPlay);
+    }
+
+    [Fact]
+    public void ApplyingASecondAssetClearsThenFlushesTheNewFile()
+    {
+        AudioPlayerControl control = Create();
+        List<PlayStaus> statuses = new List<PlayStaus>();
+        control.Audio.Apply(Wav(1));
+        control.OnPlayStausValueChanged.AddListener(statuses.Add);
+
+        string second = Wav(2);
+        control.Audio.Apply(second);
+
+        Assert.Equal(new[] { PlayStaus.Clear, PlayStaus.Flushed }, statuses);
+        Assert.Equal((second, 2f), (Player(control).FilePath, control.Length));
+    }
+
+    [Fact]
+    public void SavedFormCarriesThePlayersStyleAndLeavesOutPlayback()
+    {
+        AudioPlayerControl control = Create();
+        Player(control).AudioPlayerStyle = AudioPlayerStyleMode.Simple;
+
+        control.OnSerialize();
+        JObject saved = JObject.Parse(JsonConvert.SerializeObject(control));
+
+        Assert.Equal((int)AudioPlayerStyleMode.Simple, (int)saved["AudioPlayerStyleMode"]);
+        Assert.All(new[] { "FilePath", "Progress", "Speed", "Length", "OnPlayStausValueChanged", "PlayEndEvent" },
+            name => Assert.Null(saved[name]));
+    }
+
+    [Fact]
+    public void DestroyedControlNoLongerFollowsTheRuntime()
+    {
+        AudioPlayerControl control = Create();
+        control.Audio.Apply(Wav(1));
+        control.IsAutoPlay = true;
+
+        UnityEngine.Object.Destroy(control.gameObject);
+        _runtime.Mode = RuntimeMode.Run;
+
+        Assert.Equal((false, false), (Player(control).IsAutoPlay, control.IsPlaying));
+    }
 }
