@@ -84,11 +84,11 @@ namespace UnityEngine
                 behaviour._started = true;
                 behaviour.Start();
             }
-            foreach (MonoBehaviour behaviour in behaviours.Where(Live.Contains))
+            foreach (MonoBehaviour behaviour in behaviours)
                 behaviour.Update();
-            foreach (MonoBehaviour behaviour in behaviours.Where(Live.Contains))
+            foreach (MonoBehaviour behaviour in behaviours)
                 foreach (IEnumerator routine in behaviour._routines.ToArray())
-                    if (behaviour._routines.Contains(routine) && !routine.MoveNext())
+                    if (!routine.MoveNext())
                         behaviour._routines.Remove(routine);
         }
     }
