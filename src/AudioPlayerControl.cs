@@ -230,8 +230,7 @@ namespace AudioPlayerControl
             {
                 OnPlayStausValueChanged?.Invoke(s);
             });
-            Autofac.IContainer container = DependencyInjection.Container;
-            IRuntime runtimeContext = container.Resolve<IRuntime>();
+            IRuntime runtimeContext = DependencyInjection.Container.Resolve<IRuntime>();
             if(runtimeContext.Mode == RuntimeMode.Edit)
             {
                 _inEditMode = true;
